@@ -26,6 +26,40 @@ static const char *call;                 /* the NTX call being served, under the
 static __thread short last_error;
 static __thread char last_description[128];
 
+#define NTX_INFINITE 0xFFFFFFFFu
+#define VERSION_NUMBER 0x0100           /* 1.0: major version in the high byte, minor in the low */
+#define MAX_NODES 16
+#define MAX_OBJECTS 0x10000
+#define FIRST_HANDLE 0x10000            /* an object's handle is FIRST_HANDLE + its index: its low 16 bits, its RTHANDLE */
+
+/* Object types: INtime.cs's NTX_TYPE_* values, one of the stand-in's own for data queues, and records (type < 0)
+ * that are kept in the same table but are not objects: no handle reaches them. */
+enum { NTX_TYPE_RT_PROCESS = 1, NTX_TYPE_MAILBOX = 3, NTX_TYPE_RT_SEMAPHORE = 4, NTX_TYPE_RT_SHARED_MEMORY = 6,
+    NTX_TYPE_SERVICE = 11, TYPE_RT_QUEUE = 12, DIRECTORY_ENTRY = -1, DEPENDENCY = -2 };
+
+typedef struct
+{
+    char name[64];
+    int running;
+    int root;                           /* handle of its root process */
+} node_t;
+
+typedef struct
+{
+    short type;                         /* 0 once deleted */
+    int node;                           /* index in nodes */
+    char name[64];                      /* directory entry, sponsor, dependency */
+    int owner, target;                  /* directory entry: the process whose directory holds it, the handle named */
+} object_t;
+
+static node_t nodes[MAX_NODES];
+static int node_count;
+static object_t objects[MAX_OBJECTS];
+static int object_count;
+
+#define NODE_HANDLE(n) ((int)((n) - nodes) + 1)
+#define HANDLE(o) (FIRST_HANDLE + (int)((o) - objects))
+
 #define ENTER (pthread_mutex_lock(&lock), call = __func__)
 
 static int leave(int result)
@@ -55,6 +89,108 @@ static short fail(short code)
     return code;
 }
 
+static struct timespec deadline_after(unsigned ms)
+{
+    struct timespec t;
+    clock_gettime(CLOCK_REALTIME, &t);
+    t.tv_sec += ms / 1000;
+    t.tv_nsec += (long)(ms % 1000) * 1000000;
+    if (t.tv_nsec >= 1000000000)
+    {
+        t.tv_sec++;
+        t.tv_nsec -= 1000000000;
+    }
+    return t;
+}
+
+/* Waits for the next change; returns 0 once the deadline has passed. */
+static int wait_change(const struct timespec *until, unsigned ms)
+{
+    if (ms == NTX_INFINITE)
+    {
+        return pthread_cond_wait(&changed, &lock) == 0;
+    }
+    return pthread_cond_timedwait(&changed, &lock, until) != ETIMEDOUT;
+}
+
+/* Waits up to ms (NTX_INFINITE: for ever) for another thread to make ready hold; its value: whether ready holds. */
+#define AWAIT(ready, ms) ({ struct timespec until = deadline_after(ms); \
+    while (!(ready) && wait_change(&until, ms)) {} (ready); })
+
+/* The node of handle h, or NULL with E_EXIST when unknown, or E_NTX_COMM_FAILURE when stopped and must_run. */
+static node_t *find_node(int h, int must_run)
+{
+    if (h < 1 || h > node_count)
+    {
+        return fail(E_EXIST), NULL;
+    }
+    if (must_run && !nodes[h - 1].running)
+    {
+        return fail(E_NTX_COMM_FAILURE), NULL;
+    }
+    return &nodes[h - 1];
+}
+
+/* The object of handle h and of type (0: any), or NULL with E_EXIST, E_NTX_COMM_FAILURE or E_TYPE. */
+static object_t *find_object(int h, short type)
+{
+    object_t *o = h >= FIRST_HANDLE && h < FIRST_HANDLE + object_count ? &objects[h - FIRST_HANDLE] : NULL;
+    if (o == NULL || o->type <= 0)
+    {
+        return fail(E_EXIST), NULL;
+    }
+    if (!nodes[o->node].running)
+    {
+        return fail(E_NTX_COMM_FAILURE), NULL;
+    }
+    if (type != 0 && o->type != type)
+    {
+        return fail(E_TYPE), NULL;
+    }
+    return o;
+}
+
+/* The live object or record of type on node, held by owner (0: none), under name. */
+static object_t *find_named(short type, int node, int owner, const char *name)
+{
+    for (object_t *o = objects; o < objects + object_count; o++)
+    {
+        if (o->type == type && o->node == node && o->owner == owner && strcmp(o->name, name) == 0)
+        {
+            return o;
+        }
+    }
+    return NULL;
+}
+
+/* A new object or record on node n, or NULL with E_MEM when the table is full. */
+static object_t *create(short type, node_t *n, const char *name)
+{
+    if (object_count == MAX_OBJECTS)
+    {
+        return fail(E_MEM), NULL;
+    }
+    object_t *o = &objects[object_count++];
+    o->type = type;
+    o->node = (int)(n - nodes);
+    snprintf(o->name, sizeof o->name, "%s", name ? name : "");
+    return o;
+}
+
+/* The nodes named in NTX_NODES (comma-separated), all local and running, each with its root process. */
+__attribute__((constructor)) static void start_nodes(void)
+{
+    char list[1024], *save;
+    snprintf(list, sizeof list, "%s", getenv("NTX_NODES") ? getenv("NTX_NODES") : "NodeA,NodeB");
+    for (char *name = strtok_r(list, ",", &save); name && node_count < MAX_NODES; name = strtok_r(NULL, ",", &save))
+    {
+        node_t *n = &nodes[node_count++];
+        snprintf(n->name, sizeof n->name, "%s", name);
+        n->running = 1;
+        n->root = HANDLE(create(NTX_TYPE_RT_PROCESS, n, NULL));
+    }
+}
+
 short ntxGetLastRtError(void)
 {
     return last_error;
@@ -75,4 +211,187 @@ const char *ntxGetRtErrorName(short code)
     }
     leave(0);
     return name;
+}
+
+/* Nodes */
+
+int ntxGetFirstLocation(void)
+{
+    return node_count > 0 ? 1 : 0;
+}
+
+int ntxGetNextLocation(int hLoc)
+{
+    ENTER;
+    node_t *n = find_node(hLoc, 0);
+    return leave(n == NULL ? -1 : hLoc < node_count ? hLoc + 1 : 0);
+}
+
+int ntxGetLocationByName(const char *name)
+{
+    ENTER;
+    for (node_t *n = nodes; n < nodes + node_count; n++)
+    {
+        if (strcmp(n->name, name) == 0)
+        {
+            return leave(NODE_HANDLE(n));
+        }
+    }
+    return leave((fail(E_EXIST), -1));
+}
+
+const char *ntxGetNameOfLocation(int hLoc)
+{
+    ENTER;
+    node_t *n = find_node(hLoc, 0);
+    leave(0);
+    return n ? n->name : NULL;
+}
+
+static short set_running(int hLoc, int running)
+{
+    node_t *n = find_node(hLoc, 0);
+    if (n != NULL)
+    {
+        n->running = running;
+    }
+    return leave(n ? E_OK : last_error);
+}
+
+short ntxStartLocalRtNode(int hLoc)
+{
+    ENTER;
+    return set_running(hLoc, 1);
+}
+
+short ntxStopLocalRtNode(int hLoc)
+{
+    ENTER;
+    return set_running(hLoc, 0);
+}
+
+short ntxGetRtStatus(int hLoc)
+{
+    ENTER;
+    node_t *n = find_node(hLoc, 0);
+    return leave(n == NULL ? last_error : n->running ? E_OK : fail(E_NTX_COMM_FAILURE));
+}
+
+short ntxWaitForIoService(int hLoc, unsigned flags, unsigned ms)
+{
+    ENTER;
+    node_t *n = find_node(hLoc, 0);
+    return leave(n == NULL ? last_error : AWAIT(n->running, ms) ? E_OK : fail(E_TIME));
+}
+
+/* Version */
+
+int ntxGetINtimeVersionNumber(void)
+{
+    return VERSION_NUMBER;
+}
+
+int ntxGetINtimeVersion(char *product, unsigned product_size, char *update, unsigned update_size)
+{
+    snprintf(product, product_size, "INtime NTX stand-in %d.%d", VERSION_NUMBER >> 8, VERSION_NUMBER & 0xFF);
+    snprintf(update, update_size, "stand-in, no update");
+    return 0;
+}
+
+/* Objects and directories */
+
+int ntxGetRootRtProcess(int hLoc)
+{
+    ENTER;
+    node_t *n = find_node(hLoc, 1);
+    return leave(n ? n->root : -1);
+}
+
+static short catalog(int hProcess, int hObject, const char *name)
+{
+    object_t *p = find_object(hProcess, NTX_TYPE_RT_PROCESS), *entry;
+    if (p == NULL || find_object(hObject, 0) == NULL)
+    {
+        return last_error;
+    }
+    if (find_named(DIRECTORY_ENTRY, p->node, hProcess, name) != NULL)
+    {
+        return fail(E_CONTEXT);
+    }
+    if ((entry = create(DIRECTORY_ENTRY, &nodes[p->node], name)) == NULL)
+    {
+        return last_error;
+    }
+    entry->owner = hProcess;
+    entry->target = hObject;
+    return E_OK;
+}
+
+static int lookup(int hProcess, const char *name, unsigned ms)
+{
+    object_t *p = find_object(hProcess, NTX_TYPE_RT_PROCESS), *entry = NULL;
+    if (p != NULL && !AWAIT((entry = find_named(DIRECTORY_ENTRY, p->node, hProcess, name)) != NULL, ms))
+    {
+        fail(E_TIME);
+    }
+    return entry ? entry->target : -1;
+}
+
+static short uncatalog(int hProcess, const char *name)
+{
+    object_t *p = find_object(hProcess, NTX_TYPE_RT_PROCESS), *entry;
+    if (p == NULL)
+    {
+        return last_error;
+    }
+    if ((entry = find_named(DIRECTORY_ENTRY, p->node, hProcess, name)) == NULL)
+    {
+        return fail(E_EXIST);
+    }
+    entry->type = 0;
+    return E_OK;
+}
+
+short ntxCatalogNtxHandle(int hProcess, int hObject, const char *name)
+{
+    ENTER;
+    return leave(catalog(hProcess, hObject, name));
+}
+
+int ntxLookupNtxhandle(int hProcess, const char *name, unsigned ms)
+{
+    ENTER;
+    return leave(lookup(hProcess, name, ms));
+}
+
+short ntxUncatalogNtxHandle(int hProcess, int hObject, const char *name)
+{
+    ENTER;
+    return leave(uncatalog(hProcess, name));
+}
+
+unsigned short ntxGetType(int hObject)
+{
+    ENTER;
+    object_t *o = find_object(hObject, 0);
+    return leave(o ? o->type : 0xFFFF);
+}
+
+int ntxGetLocationOfRtObject(int hObject)
+{
+    ENTER;
+    object_t *o = find_object(hObject, 0);
+    return leave(o ? o->node + 1 : -1);
+}
+
+int ntxImportRthandle(short rtHandle, int hObjectSource)
+{
+    ENTER;
+    int h = FIRST_HANDLE + (unsigned short)rtHandle;
+    object_t *source = find_object(hObjectSource, 0), *o = source ? find_object(h, 0) : NULL;
+    if (o != NULL && o->node != source->node)
+    {
+        o = (fail(E_EXIST), NULL);
+    }
+    return leave(o ? h : -1);
 }
