@@ -3,6 +3,7 @@
  * Built by gcc into libntx.so by the INtime project's build (src/c_/INtime.csproj). */
 #include <errno.h>
 #include <pthread.h>
+#include <stdint.h>
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
@@ -50,6 +51,10 @@ typedef struct
     int node;                           /* index in nodes */
     char name[64];                      /* directory entry, sponsor, dependency */
     int owner, target;                  /* directory entry: the process whose directory holds it, the handle named */
+    unsigned count, limit;              /* mailbox: handles held; semaphore: units and maximum; segment: 0 and size */
+    int terminated;                     /* RT process */
+    int *handles;                       /* mailbox: the handles sent, oldest first */
+    unsigned char *bytes;               /* memory segment */
 } object_t;
 
 static node_t nodes[MAX_NODES];
@@ -175,6 +180,26 @@ static object_t *create(short type, node_t *n, const char *name)
     o->node = (int)(n - nodes);
     snprintf(o->name, sizeof o->name, "%s", name ? name : "");
     return o;
+}
+
+/* A new object of type on the running node of handle hLoc, or NULL. */
+static object_t *create_on(int hLoc, short type)
+{
+    node_t *n = find_node(hLoc, 1);
+    return n ? create(type, n, NULL) : NULL;
+}
+
+static short delete(int h, short type)
+{
+    object_t *o = find_object(h, type);
+    if (o == NULL)
+    {
+        return last_error;
+    }
+    free(o->handles);
+    free(o->bytes);
+    memset(o, 0, sizeof *o);
+    return E_OK;
 }
 
 /* The nodes named in NTX_NODES (comma-separated), all local and running, each with its root process. */
@@ -394,4 +419,185 @@ int ntxImportRthandle(short rtHandle, int hObjectSource)
         o = (fail(E_EXIST), NULL);
     }
     return leave(o ? h : -1);
+}
+
+/* Mailboxes */
+
+int ntxCreateRtMailbox(int hLoc, unsigned flags)
+{
+    ENTER;
+    object_t *m = create_on(hLoc, NTX_TYPE_MAILBOX);
+    return leave(m ? HANDLE(m) : -1);
+}
+
+short ntxSendRtHandle(int hMailbox, int hObject, int hResponse)
+{
+    ENTER;
+    object_t *m = find_object(hMailbox, NTX_TYPE_MAILBOX);
+    if (m == NULL || find_object(hObject, 0) == NULL)
+    {
+        return leave(last_error);
+    }
+    int *held = realloc(m->handles, (m->count + 1) * sizeof *held);
+    if (held == NULL)
+    {
+        return leave(fail(E_MEM));
+    }
+    m->handles = held;
+    held[m->count++] = hObject;
+    return leave(E_OK);
+}
+
+int ntxReceiveRtHandle(int hMailbox, unsigned ms, void *reserved)
+{
+    ENTER;
+    object_t *m = find_object(hMailbox, NTX_TYPE_MAILBOX);
+    if (m == NULL)
+    {
+        return leave(-1);
+    }
+    if (!AWAIT(m->count > 0, ms))
+    {
+        return leave((fail(E_TIME), -1));
+    }
+    int h = m->handles[0];
+    memmove(m->handles, m->handles + 1, --m->count * sizeof *m->handles);
+    return leave(h);
+}
+
+short ntxDeleteRtMailbox(int hMailbox)
+{
+    ENTER;
+    return leave(delete(hMailbox, NTX_TYPE_MAILBOX));
+}
+
+/* Semaphores */
+
+int ntxCreateRtSemaphore(int hLoc, unsigned initCount, unsigned maxCount, unsigned flags)
+{
+    ENTER;
+    object_t *s = create_on(hLoc, NTX_TYPE_RT_SEMAPHORE);
+    if (s != NULL)
+    {
+        s->count = initCount;
+        s->limit = maxCount;
+    }
+    return leave(s ? HANDLE(s) : -1);
+}
+
+unsigned short ntxWaitForRtSemaphore(int hSemaphore, unsigned short units, unsigned ms)
+{
+    ENTER;
+    object_t *s = find_object(hSemaphore, NTX_TYPE_RT_SEMAPHORE);
+    if (s == NULL)
+    {
+        return leave(-1);
+    }
+    if (!AWAIT(s->count >= units, ms))
+    {
+        return leave((fail(E_TIME), -1));
+    }
+    s->count -= units;
+    return leave(s->count);
+}
+
+short ntxReleaseRtSemaphore(int hSemaphore, unsigned short units)
+{
+    ENTER;
+    object_t *s = find_object(hSemaphore, NTX_TYPE_RT_SEMAPHORE);
+    if (s == NULL || s->count + units > s->limit)
+    {
+        return leave(s ? fail(E_LIMIT) : last_error);
+    }
+    s->count += units;
+    return leave(E_OK);
+}
+
+short ntxDeleteRtSemaphore(int hSemaphore)
+{
+    ENTER;
+    return leave(delete(hSemaphore, NTX_TYPE_RT_SEMAPHORE));
+}
+
+/* RT processes: the stand-in loads and runs no RT code */
+
+int ntxCreateRtProcess(int hLoc, const char *fileName, const char *args, void *attributes, unsigned flags)
+{
+    ENTER;
+    FILE *file = fopen(fileName, "r");
+    if (file == NULL)
+    {
+        return leave((fail(E_EXIST), -1));
+    }
+    fclose(file);
+    object_t *p = create_on(hLoc, NTX_TYPE_RT_PROCESS);
+    return leave(p ? HANDLE(p) : -1);
+}
+
+short ntxTerminateRtProcess(int hProcess)
+{
+    ENTER;
+    object_t *p = find_object(hProcess, NTX_TYPE_RT_PROCESS);
+    if (p == NULL || p->terminated)
+    {
+        return leave(p ? fail(E_STATE) : last_error);
+    }
+    p->terminated = 1;
+    return leave(E_OK);
+}
+
+short ntxDeleteRtProcess(int hProcess)
+{
+    ENTER;
+    return leave(delete(hProcess, NTX_TYPE_RT_PROCESS));
+}
+
+/* RT memory */
+
+/* The stand-in's own call, outside NTX: it plays the RT application that makes a zero-filled memory segment of
+ * size bytes on a node. */
+int stubCreateRtSegment(int hLoc, unsigned size)
+{
+    ENTER;
+    object_t *s = create_on(hLoc, NTX_TYPE_RT_SHARED_MEMORY);
+    if (s != NULL)
+    {
+        s->bytes = calloc(size + 1, 1);
+        s->limit = size;
+    }
+    return leave(s ? HANDLE(s) : -1);
+}
+
+/* Where len bytes at p are: a local address when h is 0, else the offset in p's low 32 bits into segment h. */
+static unsigned char *address(int h, void *p, unsigned len)
+{
+    if (h == 0)
+    {
+        return p;
+    }
+    object_t *s = find_object(h, NTX_TYPE_RT_SHARED_MEMORY);
+    unsigned offset = (unsigned)(uintptr_t)p;
+    if (s != NULL && (unsigned long long)offset + len > s->limit)
+    {
+        return fail(E_BAD_ADDR), NULL;
+    }
+    return s ? s->bytes + offset : NULL;
+}
+
+short ntxCopyRtData(int hSrc, void *pSrc, int hDst, void *pDst, unsigned len)
+{
+    ENTER;
+    unsigned char *src = address(hSrc, pSrc, len), *dst = src ? address(hDst, pDst, len) : NULL;
+    if (dst != NULL)
+    {
+        memmove(dst, src, len);
+    }
+    return leave(dst ? E_OK : last_error);
+}
+
+unsigned ntxGetRtSize(int hObject)
+{
+    ENTER;
+    object_t *s = find_object(hObject, NTX_TYPE_RT_SHARED_MEMORY);
+    return leave(s ? (int)s->limit : -1);
 }
