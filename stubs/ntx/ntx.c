@@ -51,7 +51,9 @@ typedef struct
     int node;                           /* index in nodes */
     char name[64];                      /* directory entry, sponsor, dependency */
     int owner, target;                  /* directory entry: the process whose directory holds it, the handle named */
-    unsigned count, limit;              /* mailbox: handles held; semaphore: units and maximum; segment: 0 and size */
+    unsigned count, limit;              /* mailbox: handles held; semaphore: units and maximum; segment: 0 and size;
+                                           data queue: bytes held and room */
+    unsigned threshold;                 /* data queue: the longest short message */
     int terminated;                     /* RT process */
     int *handles;                       /* mailbox: the handles sent, oldest first */
     unsigned char *bytes;               /* memory segment */
@@ -600,4 +602,170 @@ unsigned ntxGetRtSize(int hObject)
     ENTER;
     object_t *s = find_object(hObject, NTX_TYPE_RT_SHARED_MEMORY);
     return leave(s ? (int)s->limit : -1);
+}
+
+/* Sponsors and dependencies */
+
+short ntxRegisterSponsor(const char *name)
+{
+    ENTER;
+    if (find_named(NTX_TYPE_SERVICE, 0, 0, name) != NULL)
+    {
+        return leave(fail(E_CONTEXT));
+    }
+    return leave(create(NTX_TYPE_SERVICE, nodes, name) ? E_OK : last_error);
+}
+
+short ntxUnregisterSponsor(const char *name)
+{
+    ENTER;
+    object_t *sponsor = find_named(NTX_TYPE_SERVICE, 0, 0, name);
+    return leave(sponsor ? delete(HANDLE(sponsor), NTX_TYPE_SERVICE) : fail(E_EXIST));
+}
+
+int ntxFindSponsor(int hLoc, const char *name, unsigned flags)
+{
+    ENTER;
+    node_t *n = find_node(hLoc, 1);
+    if (n == NULL)
+    {
+        return leave(-1);
+    }
+    object_t *sponsor = find_named(NTX_TYPE_SERVICE, (int)(n - nodes), 0, name);
+    return leave(sponsor ? HANDLE(sponsor) : (fail(E_EXIST), -1));
+}
+
+static short register_dependency(const char *name, unsigned ms, int hLoc)
+{
+    node_t *n = find_node(hLoc, 1);
+    if (n == NULL)
+    {
+        return last_error;
+    }
+    if (!AWAIT(find_named(NTX_TYPE_SERVICE, (int)(n - nodes), 0, name) != NULL, ms))
+    {
+        return fail(E_TIME);
+    }
+    return create(DEPENDENCY, n, name) ? E_OK : last_error;
+}
+
+static short unregister_dependency(const char *name, int hLoc)
+{
+    node_t *n = find_node(hLoc, 1);
+    object_t *dependency = n ? find_named(DEPENDENCY, (int)(n - nodes), 0, name) : NULL;
+    if (dependency == NULL)
+    {
+        return n ? fail(E_EXIST) : last_error;
+    }
+    dependency->type = 0;
+    return E_OK;
+}
+
+short ntxRegisterDependency(const char *name, unsigned ms)
+{
+    ENTER;
+    return leave(register_dependency(name, ms, 1));
+}
+
+short ntxUnregisterDependency(const char *name)
+{
+    ENTER;
+    return leave(unregister_dependency(name, 1));
+}
+
+short ntxRegisterDependencyEx(const char *name, unsigned ms, int hLoc)
+{
+    ENTER;
+    return leave(register_dependency(name, ms, hLoc));
+}
+
+short ntxUnregisterDependencyEx(const char *name, int hLoc)
+{
+    ENTER;
+    return leave(unregister_dependency(name, hLoc));
+}
+
+/* Data queues: every message sent takes its length of the queue's room until a flush */
+
+int ntxCreateRtQueue(int hLoc, unsigned queueSize, unsigned msgThreshold, unsigned flags)
+{
+    ENTER;
+    object_t *q = create_on(hLoc, TYPE_RT_QUEUE);
+    if (q != NULL)
+    {
+        q->limit = queueSize;
+        q->threshold = msgThreshold;
+    }
+    return leave(q ? HANDLE(q) : -1);
+}
+
+unsigned char ntxSendRtShortDataMessage(int hQueue, const void *msg, unsigned length)
+{
+    ENTER;
+    object_t *q = find_object(hQueue, TYPE_RT_QUEUE);
+    if (q == NULL)
+    {
+        return leave(0);
+    }
+    if (length > q->threshold || q->count + length > q->limit)
+    {
+        return leave((fail(length > q->threshold ? E_PARAM : E_LIMIT), 0));
+    }
+    q->count += length;
+    return leave(1);
+}
+
+unsigned char ntxSendRtLongDataMessage(int hQueue, const void *msg, unsigned length, unsigned ms)
+{
+    ENTER;
+    object_t *q = find_object(hQueue, TYPE_RT_QUEUE);
+    if (q == NULL)
+    {
+        return leave(0);
+    }
+    if (!AWAIT(q->count + length <= q->limit, ms))
+    {
+        return leave((fail(E_TIME), 0));
+    }
+    q->count += length;
+    return leave(1);
+}
+
+unsigned char ntxFlushRtQueue(int hQueue)
+{
+    ENTER;
+    object_t *q = find_object(hQueue, TYPE_RT_QUEUE);
+    if (q != NULL)
+    {
+        q->count = 0;
+    }
+    return leave(q != NULL);
+}
+
+/* A queue is named in its node's root directory */
+unsigned char ntxCatalogRtQueueHandle(int hQueue, const char *name)
+{
+    ENTER;
+    object_t *q = find_object(hQueue, TYPE_RT_QUEUE);
+    return leave(q && catalog(nodes[q->node].root, hQueue, name) == E_OK);
+}
+
+int ntxLookupRtQueueHandle(int hLoc, const char *name, unsigned ms)
+{
+    ENTER;
+    node_t *n = find_node(hLoc, 1);
+    return leave(n ? lookup(n->root, name, ms) : -1);
+}
+
+unsigned char ntxUncatalogRtQueueHandle(int hQueue, const char *name)
+{
+    ENTER;
+    object_t *q = find_object(hQueue, TYPE_RT_QUEUE);
+    return leave(q && uncatalog(nodes[q->node].root, name) == E_OK);
+}
+
+unsigned char ntxDeleteRtQueue(int hQueue)
+{
+    ENTER;
+    return leave(delete(hQueue, TYPE_RT_QUEUE) == E_OK);
 }
