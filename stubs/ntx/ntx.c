@@ -408,7 +408,7 @@ int ntxGetLocationOfRtObject(int hObject)
 {
     ENTER;
     object_t *o = find_object(hObject, 0);
-    return leave(o ? o->node + 1 : -1);
+    return leave(o ? NODE_HANDLE(&nodes[o->node]) : -1);
 }
 
 int ntxImportRthandle(short rtHandle, int hObjectSource)
