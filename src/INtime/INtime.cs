@@ -295,7 +295,7 @@ public partial class INtime
 
  	private INtime() {} // don't allow this class to be instantiated
 
-    /* Near duplicate of KERNEL32.writebytes */
+    /* Near duplicate of Marshal.AllocHGlobal */
     static unsafe sbyte* GetUnmanagedStringBuffer(int wLen)
     {
         IntPtr pBuffer;
@@ -319,7 +319,7 @@ public partial class INtime
         return (sbyte*)pBuffer;
     }
 
-    /* Near duplicate of KERNEL32.writebytes */
+    /* Near duplicate of Marshal.StringToHGlobalAnsi */
     static unsafe sbyte* GetUnmanagedString(string str)
     {
         Exception ex = null;
@@ -339,7 +339,7 @@ public partial class INtime
     }
 
 
-    /* Near duplicate of KERNEL32.PtrToDecompactString */
+    /* Near duplicate of Marshal.PtrToStringAnsi */
     static unsafe string GetManagedString(sbyte* input)
     {
         string str = null;
@@ -375,7 +375,7 @@ public partial class INtime
     }
 
 
-    /* Near duplicate of KERNEL32.writebytes */
+    /* Near duplicate of Marshal.AllocHGlobal */
     static unsafe byte* GetBytes(int wLen)
     {
         Exception ex = null;
@@ -682,10 +682,10 @@ public partial class INtime
         return retVal;
     }
     
-    /* Near Duplicate of KERNEL32.RegisterDependency */
+    /* Near Duplicate of INtime.ntxRegisterDependency */
     public static unsafe void ntxRegisterDependency(string strName, int dwMilliseconds)
     {
-        // duplicate of of INtime.RegisterDependency
+        // duplicate of INtime.ntxRegisterDependency
         // parameter types changed to managed types
         short retVal;
         sbyte* p = GetUnmanagedString(strName);
@@ -697,10 +697,10 @@ public partial class INtime
         }
     }
     
-    /* Near Duplicate of KERNEL32.RegisterSponsor */
+    /* Near Duplicate of INtime.ntxRegisterSponsor */
     public static unsafe void ntxRegisterSponsor(string strName)
     {
-        // duplicate of of INtime.RegisterSponsor
+        // duplicate of INtime.ntxRegisterSponsor
         // parameter types changed to managed types
         short retVal;
         sbyte* p = GetUnmanagedString(strName);
@@ -749,10 +749,10 @@ public partial class INtime
         }
     }
     
-    /* Near Duplicate of KERNEL32.UnregisterDependency */
+    /* Near Duplicate of INtime.ntxUnregisterDependency */
     public static unsafe void ntxUnregisterDependency(string strName)
     {
-        // duplicate of of INtime.UnregisterDependency
+        // duplicate of INtime.ntxUnregisterDependency
         // parameter types changed to managed types
         short retVal;
         sbyte* p = GetUnmanagedString(strName);
@@ -764,10 +764,10 @@ public partial class INtime
         }
     }
     
-    /* Near Duplicate of KERNEL32.UnregisterSponsor */
+    /* Near Duplicate of INtime.ntxUnregisterSponsor */
     public static unsafe void ntxUnregisterSponsor(string strName)
     {
-        // duplicate of of INtime.UnregisterSponsor
+        // duplicate of INtime.ntxUnregisterSponsor
         // parameter types changed to managed types
         short retVal;
         sbyte* p = GetUnmanagedString(strName);
@@ -881,7 +881,7 @@ public partial class INtime
         return retVal;
     }
 
-    /* Near Duplicate INtime.ntxCreateRtQueue */
+    /* Near Duplicate of INtime.ntxCreateRtQueue */
     public static int ntxCreateRtQueue(int hLoc, uint queueSize, uint msgThreshold, uint flags)
    {
        short status = 0;
@@ -946,7 +946,7 @@ public partial class INtime
         return retBool;
    }
 
-    /* Near Duplicate INtime.SendRtLongDataMessage */
+    /* Near Duplicate of INtime.ntxSendRtLongDataMessage */
    [return: MarshalAsAttribute(UnmanagedType.U1)]
    public static unsafe bool ntxSendRtLongDataMessage(int hQueue, byte[] msg, uint msgLength, uint msWait)
    {
@@ -1098,7 +1098,7 @@ public partial class INtime
 
    }
    
-   /* Near Duplicate of INtime.GetINtimeVersion */
+   /* Near Duplicate of INtime.ntxGetINtimeVersion */
    public static unsafe int ntxGetINtimeVersion(ref string productVersion, ref string updateVersion)
    {
         int retVal;
