@@ -74,27 +74,27 @@ public partial class INtime
     public const short E_NTX_COMM_FAILURE = 4098;
     public const short E_NTX_KERNEL_FAILURE = 4099;
     public const short E_NTX_DSM_INTERNAL_ERROR = 4100;
-    public const short E_NOT_AN_NTX_ERROR = (short)0x1100;
+    public const short E_NOT_AN_NTX_ERROR = 0x1100;
     // Microsoft specific error codes (undocumented)
-    public const short E_INTERRUPT_SATURATION = (short)0x1100;
-    public const short E_INTERRUPT_OVERFLOW = (short)0x1100;
-    public const short E_DATA_CHAIN = (short)0x1100;
-    public const short E_ZERO_DIVIDE = (short)0x1100;
-    public const short E_OVERFLOW = (short)0x1100;
-    public const short E_ARRAY_BOUNDS = (short)0x1100;
-    public const short E_NDP_ERROR = (short)0x1100;
-    public const short E_ILLEGAL_OPCODE = (short)0x1100;
-    public const short E_EMULATOR_TRAP = (short)0x1100;
-    public const short E_CHECK_EXCEPTION = (short)0x1100;
-    public const short E_NOT_PRESENT = (short)0x1100;
-    public const short E_CPU_XFER_DATA_LIMIT = (short)0x1100;
-    public const short E_TRANSMISSION = (short)0x1100;
+    public const short E_INTERRUPT_SATURATION = E_NOT_AN_NTX_ERROR;
+    public const short E_INTERRUPT_OVERFLOW = E_NOT_AN_NTX_ERROR;
+    public const short E_DATA_CHAIN = E_NOT_AN_NTX_ERROR;
+    public const short E_ZERO_DIVIDE = E_NOT_AN_NTX_ERROR;
+    public const short E_OVERFLOW = E_NOT_AN_NTX_ERROR;
+    public const short E_ARRAY_BOUNDS = E_NOT_AN_NTX_ERROR;
+    public const short E_NDP_ERROR = E_NOT_AN_NTX_ERROR;
+    public const short E_ILLEGAL_OPCODE = E_NOT_AN_NTX_ERROR;
+    public const short E_EMULATOR_TRAP = E_NOT_AN_NTX_ERROR;
+    public const short E_CHECK_EXCEPTION = E_NOT_AN_NTX_ERROR;
+    public const short E_NOT_PRESENT = E_NOT_AN_NTX_ERROR;
+    public const short E_CPU_XFER_DATA_LIMIT = E_NOT_AN_NTX_ERROR;
+    public const short E_TRANSMISSION = E_NOT_AN_NTX_ERROR;
 
     // NTX_ERROR code for INTErrorHandler
     public const short NTX_UNKNOWN_ERROR_CODE_MESSAGE = (0x1100 + 0x1);
     // Return status
     public const short NTX_ERROR = -1;
-    public const uint NTX_BAD_SIZE = (uint)0xffffffff;
+    public const uint NTX_BAD_SIZE = 0xffffffff;
     public const short NTX_BAD_NTXSTATUS = -1;
     // NTX flags
     public const uint NTX_MAP_WRITE = 0x04;			/* ntxMapRtAddress */
@@ -473,7 +473,7 @@ public partial class INtime
     public static int ntxCreateRtSemaphore(int hLoc, int dwInitCount, int dwMaxCount, int dwFlags)
     {
         int retVal;
-        retVal = (int)Module1.ntxCreateRtSemaphore(hLoc, (uint)dwInitCount, (uint)dwMaxCount, (uint)dwFlags);
+        retVal = Module1.ntxCreateRtSemaphore(hLoc, (uint)dwInitCount, (uint)dwMaxCount, (uint)dwFlags);
         if (NTX_ERROR == retVal)
         {
             throw new INtimeException(Module1.ntxGetLastRtError());
@@ -652,7 +652,7 @@ public partial class INtime
     {
         byte* pSrcArray = GetBytes(len);
 
-        short status = Module1.ntxCopyRtData(hSrc, (uint)pSrc, (int)0, pSrcArray, (uint)len);
+        short status = Module1.ntxCopyRtData(hSrc, (uint)pSrc, 0, pSrcArray, (uint)len);
         try
         {
             if (status != 0)
@@ -889,7 +889,7 @@ public partial class INtime
        string errorName = null;
 
        queue = Module1.ntxCreateRtQueue(hLoc, queueSize, msgThreshold, flags);
-       if (-1 == queue)
+       if (NTX_ERROR == queue)
        {
            status = Module1.ntxGetLastRtError();
            errorName = ntxGetRtErrorName(status);
@@ -1032,7 +1032,7 @@ public partial class INtime
         retNum = Module1.ntxLookupRtQueueHandle(hLoc, ptr, dwMilliseconds); 
         FreeUnmanagedString(ptr);
 
-        if (retNum == -1)
+        if (retNum == NTX_ERROR)
         {
             status = Module1.ntxGetLastRtError();
             errorName = ntxGetRtErrorName(status);
@@ -1132,7 +1132,7 @@ public partial class INtime
         string errorName = null;
 
         retVal = Module1.ntxGetLocationOfRtObject(hObj);
-        if (retVal == -1)
+        if (retVal == NTX_ERROR)
         {
                 status = Module1.ntxGetLastRtError();
                 errorName = ntxGetRtErrorName(status);
@@ -1192,7 +1192,7 @@ public partial class INtime
         int retVal;
         retVal = Module1.ntxFindSponsor(hLoc, ptr, flags);
         FreeUnmanagedString(ptr);
-        if (retVal == -1)
+        if (retVal == NTX_ERROR)
         {
                 status = Module1.ntxGetLastRtError();
                 errorName = ntxGetRtErrorName(status);
