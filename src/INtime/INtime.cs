@@ -299,7 +299,6 @@ public partial class INtime
     static unsafe sbyte* GetUnmanagedStringBuffer(int wLen)
     {
         IntPtr pBuffer;
-        Exception ex = null;
 
         try
         {
@@ -307,8 +306,7 @@ public partial class INtime
         }
         catch (Exception e)
         {
-            ex = e;
-            throw new INtimeException(E_MEM, ex);
+            throw new INtimeException(E_MEM, e);
         }
 
         for (int x = 0; x < wLen; x++)
@@ -322,7 +320,6 @@ public partial class INtime
     /* Near duplicate of Marshal.StringToHGlobalAnsi */
     static unsafe sbyte* GetUnmanagedString(string str)
     {
-        Exception ex = null;
         sbyte* pBuffer;
 
         try
@@ -331,8 +328,7 @@ public partial class INtime
         }
         catch (Exception e)
         {
-            ex = e;
-            throw new INtimeException(E_MEM, ex);
+            throw new INtimeException(E_MEM, e);
         }
 
         return pBuffer; 
@@ -343,15 +339,13 @@ public partial class INtime
     static unsafe string GetManagedString(sbyte* input)
     {
         string str = null;
-        Exception ex = null;
         try
         {
             str = Marshal.PtrToStringAnsi((IntPtr)input);
         }
         catch (Exception e)
         {
-            ex = e;
-            throw new INtimeException(E_MEM, ex);
+            throw new INtimeException(E_MEM, e);
         }
 
         return str;
@@ -359,7 +353,6 @@ public partial class INtime
 
     static unsafe void FreeUnmanagedString(sbyte* _psz)
     {
-        Exception ex = null;
         try
         {
             if (_psz != null)
@@ -369,8 +362,7 @@ public partial class INtime
         }
         catch (Exception e)
         {
-            ex = e;
-            throw new INtimeException(E_MEM, @"Exception attempting to FreeUnmanagedString", ex);
+            throw new INtimeException(E_MEM, @"Exception attempting to FreeUnmanagedString", e);
         }
     }
 
@@ -378,7 +370,6 @@ public partial class INtime
     /* Near duplicate of Marshal.AllocHGlobal */
     static unsafe byte* GetBytes(int wLen)
     {
-        Exception ex = null;
         IntPtr pByteBuffer;
 
         try
@@ -387,8 +378,7 @@ public partial class INtime
         }
         catch (Exception e)
         {
-            ex = e;
-            throw new INtimeException(E_MEM, ex);
+            throw new INtimeException(E_MEM, e);
         }
 
         for (int x = 0; x < wLen; x++)
@@ -401,15 +391,13 @@ public partial class INtime
 
     static unsafe void FreeBytes(byte* _p)
     {
-        Exception ex = null;
         try
         {
             Marshal.FreeHGlobal((IntPtr)_p);
         }
         catch (Exception e)
         {
-            ex = e;
-            throw new INtimeException(E_MEM, ex);
+            throw new INtimeException(E_MEM, e);
         }
     }
 
@@ -1007,13 +995,10 @@ public partial class INtime
             pSrcArray[i] = msgBuffer[i];
         }
 
-        bool retBool;
         global::MSG_DESCRIPTOR tempDesc = GetMessageDescriptorFromBytes(pSrcArray, msgBufferSize);
-        MSG_DESCRIPTOR tmp = GetManagedMsgDesc(tempDesc);
-        desc = tmp;
+        desc = GetManagedMsgDesc(tempDesc);
         FreeBytes(pSrcArray);
-        retBool = true;
-        return retBool;
+        return true;
    }
 
     /* Near Duplicate of INtime.ntxLookupRtQueueHandle */
