@@ -780,13 +780,13 @@ public partial class INtime
     }
 
     /* Not a direct wrapper of an NTX routine */
-    public static unsafe void ntxWriteRtBytes(byte[] pSr, int hDst, int pDst, int len)
+    public static unsafe void ntxWriteRtBytes(byte[] pSrc, int hDst, int pDst, int len)
     {
 
         byte* pSrcArray = GetBytes(len);
         for (int i = 0; i < len; i++)
         {
-            pSrcArray[i] = pSr[i];
+            pSrcArray[i] = pSrc[i];
         }
         short retVal;
 
@@ -941,16 +941,16 @@ public partial class INtime
        uint i;
        
 
-       byte* fakeMsg = GetBytes((int)msgLength);
+       byte* pSrcArray = GetBytes((int)msgLength);
        for (i=0;i<msgLength;i++)
        {
-           fakeMsg[i] = msg[i];
+           pSrcArray[i] = msg[i];
        }
        
  
-        bool retBool = Module1.ntxSendRtLongDataMessage(hQueue, fakeMsg, msgLength, msWait);
+        bool retBool = Module1.ntxSendRtLongDataMessage(hQueue, pSrcArray, msgLength, msWait);
 
-       FreeBytes(fakeMsg);
+       FreeBytes(pSrcArray);
 
        short status = 0;
        string errorName = null;
