@@ -887,7 +887,6 @@ public partial class INtime
    } 
 
     /* Near Duplicate of INtime.ntxDeleteRtQueue */
-   [return: MarshalAsAttribute (UnmanagedType.U1)]
    public static bool ntxDeleteRtQueue(int hQueue)
    {
         short status = 0;
@@ -906,7 +905,6 @@ public partial class INtime
    }
 
    /* Near Duplicate of INtime.ntxSendRtShortDataMessage */
-   [return: MarshalAsAttribute(UnmanagedType.U1)]
    public static unsafe bool ntxSendRtShortDataMessage(int hQueue, byte[] msg, uint msgLength)
    {
         uint i;
@@ -935,7 +933,6 @@ public partial class INtime
    }
 
     /* Near Duplicate of INtime.ntxSendRtLongDataMessage */
-   [return: MarshalAsAttribute(UnmanagedType.U1)]
    public static unsafe bool ntxSendRtLongDataMessage(int hQueue, byte[] msg, uint msgLength, uint msWait)
    {
        uint i;
@@ -965,7 +962,6 @@ public partial class INtime
    }
 
     /* Near Duplicate of INtime.ntxFlushRtQueue */
-    [return: MarshalAsAttribute(UnmanagedType.U1)]
     public static bool ntxFlushRtQueue(int hQueue)
    {
         short status = 0;
@@ -984,7 +980,6 @@ public partial class INtime
    }
 
     /* Near Duplicate of INtime.ntxGetMessageDescriptor */
-    [return: MarshalAsAttribute(UnmanagedType.U1)]
     public static unsafe bool ntxGetMessageDescriptor(ref MSG_DESCRIPTOR desc, byte[] msgBuffer, uint msgBufferSize)
    {
         uint i;
@@ -1028,7 +1023,6 @@ public partial class INtime
    }
 
     /* Near Duplicate of INtime.ntxCatalogRtQueueHandle */
-   [return: MarshalAsAttribute(UnmanagedType.U1)]
    public static unsafe bool ntxCatalogRtQueueHandle(int hQueue, string queueName)
    {
         bool retBool;
@@ -1056,7 +1050,6 @@ public partial class INtime
    }
 
     /* Near Duplicate of INtime.ntxUncatalogRtQueueHandle */
-   [return: MarshalAsAttribute(UnmanagedType.U1)]
    public static unsafe bool ntxUncatalogRtQueueHandle(int hQueue, string queueName)
    {
         bool retBool;
