@@ -91,7 +91,7 @@ public partial class INtime
     public const short E_TRANSMISSION = E_NOT_AN_NTX_ERROR;
 
     // NTX_ERROR code for INTErrorHandler
-    public const short NTX_UNKNOWN_ERROR_CODE_MESSAGE = (0x1100 + 0x1);
+    public const short NTX_UNKNOWN_ERROR_CODE_MESSAGE = (E_NOT_AN_NTX_ERROR + 0x1);
     // Return status
     public const short NTX_ERROR = -1;
     public const uint NTX_BAD_SIZE = 0xffffffff;
